@@ -140,7 +140,7 @@ namespace RALDETO_MAG
 			
             if (ProgramBase._stAutoAccount.AutoAccount == true)
             {
-                if (ProgramBase._stAutoAccount.AutoStartMode == AutoAccountMode.Hour)
+                if (ProgramBase._stAutoAccount.AutoStartMode == AutoAccountMode.Time)
                 {
                     dtmStart = new DateTime(dtmNow.Year, dtmNow.Month, dtmNow.Day, dtmNow.Hour, ProgramBase._stAutoAccount.AutoStartTimeMinute, 0);
                     dtmStart = dtmStart.AddMinutes(-1);

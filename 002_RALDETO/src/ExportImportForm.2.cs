@@ -6,18 +6,12 @@ using System.Linq;
 
 using RALDETO.Base;
 using RALDETO.Entities;
-using RALDETO.BO;
-using RALDETO.Control;
-using RALDETO.DAO;
-using RALDETO.DAO.UserIO;
-using RALDETO.DAO.UserDB;
 
 using System.Drawing;
-using static RALDETO.DAO.NormalMntc.SelMntncAction;
 
 namespace RALDETO
 {
-    public partial class ExportImportForm : frmWinProcBase
+    public partial class frmExportIｍport : frmWinProcBase
     {
         #region MakeNecessary
         /// <summary>
@@ -365,7 +359,7 @@ namespace RALDETO
                 // a caution only when Status is 2, and kept as it is otherwise.
                 if (NecessaryAllMesTbl.Where(a => a.GrpNo == item.GroupId && a.MesCh == item.MesChId).Count() == 0)
                 {
-                    if (MessageCheck.Where(a => a.GrpNo == item.GroupId && a.ChNo == item.MesChId).Count() == 0)
+                    if (MessageCheck.Where(a => a.GrpNo == item.GroupId && a.MesCh == item.MesChId).Count() == 0)
                     {
                         if (Status == 2)
                         {
@@ -391,7 +385,7 @@ namespace RALDETO
                 }
                 else
                 {
-                    if (MessageCheck.Where(a => a.GrpNo == item.GroupId && a.ChNo == item.MesChId).Count() == 0)
+                    if (MessageCheck.Where(a => a.GrpNo == item.GroupId && a.MesCh == item.MesChId).Count() == 0)
                     {
                         if (Status == 2)
                         {                         

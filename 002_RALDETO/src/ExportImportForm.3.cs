@@ -11,7 +11,7 @@ using RALDETO.Base;
 
 namespace RALDETO
 {
-    public partial class ExportImportForm : frmWinProcBase
+    public partial class frmExportIｍport : frmWinProcBase
     {
         /// <summary>
         /// Polls _TcpSending every 500 ms and relies on another thread to clear it. Gives up after
@@ -62,7 +62,7 @@ namespace RALDETO
         /// </summary>
         private void InitializeComponent()
         {
-            System.ComponentModel.ComponentResourceManager resources = new System.ComponentModel.ComponentResourceManager(typeof(ExportImportForm));
+            System.ComponentModel.ComponentResourceManager resources = new System.ComponentModel.ComponentResourceManager(typeof(frmExportIｍport));
             this.btnExport = new System.Windows.Forms.Button();
             this.btnReturn = new System.Windows.Forms.Button();
             this.chbAllSelect = new System.Windows.Forms.CheckBox();

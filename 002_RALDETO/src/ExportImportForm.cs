@@ -8,10 +8,11 @@ using RALDETO.Database;
 using RALDETO.Entities;
 using RALDETO.Logic;
 using RALDETO.SoundLogic;
+using static RALDETO.Base.ProgramBase;
 
 namespace RALDETO
 {
-    public partial class ExportImportForm : frmWinProcBase
+    public partial class frmExportIｍport : frmWinProcBase
     {
         /// <summary>
         /// Checks stored data before an export or a write to the device and fills _ErrorTbl with

@@ -119,7 +119,7 @@ namespace RALDETO
 					// The template next to the executable overwrites the target (overwrite is
 					// true). The password is then set on the fresh copy before it is read.
 					FileSystem.CopyFile(
-						string.Format( "{0}\\{1}", Application.StartupPath, "ts-500.db" )
+						Path.Combine( Application.StartupPath, "ts-500.db" )
 						, ProgramBase._DataBaseFilePath
 						, true
 					);
@@ -162,7 +162,7 @@ namespace RALDETO
 							MessageBoxButtons.YesNo, MessageBoxIcon.Question, MessageBoxDefaultButton.Button2 ) == DialogResult.Yes )
 						{
 							FileSystem.CopyFile(
-								string.Format( "{0}\\{1}", Application.StartupPath, "ts-500.db" )
+								Path.Combine( Application.StartupPath, "ts-500.db" )
 								, ProgramBase._DataBaseFilePath
 								, true
 							);
@@ -201,7 +201,7 @@ namespace RALDETO
 					CSqLite clsCSqLite = new CSqLite();
 
 					FileSystem.CopyFile(
-						string.Format( "{0}\\{1}", Application.StartupPath, "ts-500.db" )
+						Path.Combine( Application.StartupPath, "ts-500.db" )
 						, ProgramBase._DataBaseFilePath
 						, true
 					);
@@ -417,7 +417,7 @@ namespace RALDETO
 				DateTime dtNow = DateTime.Now;
 
 				//開始時刻の判定
-				if ( ProgramBase._stAutoAccount.AutoStartMode == AutoAccountMode.Hour )
+				if ( ProgramBase._stAutoAccount.AutoStartMode == AutoAccountMode.Time )
 				{
 					// Ticks come every 500 ms, so a run starts only on a tick inside second 0 of
 					// the target minute. While a run is in progress the timer is stopped and
@@ -643,7 +643,7 @@ namespace RALDETO
 
 				var clsTcp = new CTcpLogic( ProgramBase._stInitSelect.IpAdr, ProgramBase._stInitSelect.Port, 3000 );
 
-				string wk_dir = String.Format( "{0}\\{1}", ProgramBase._FtpWorkPath, "TS-500_TAK" );
+				string wk_dir = Path.Combine( ProgramBase._FtpWorkPath, "TS-500_TAK" );
 				string fname = String.Empty;
 
 				byte[] sflag = new byte[2];
@@ -652,6 +652,7 @@ namespace RALDETO
 				List<stExportMes> stDataExportList = new List<stExportMes>();
 				List<T_LINEGROUP> T_LINEGROUP = new List<T_LINEGROUP>();
 				stInitSelect stInitSelect = new stInitSelect();
+				stSetting stSetting = new stSetting();
 				List<T_GROUP> T_GROUP = new List<T_GROUP>();
 				List<CStatisticDownloadData.CALL_HIS_RECORD_INFO> callHisInfoList = new List<CStatisticDownloadData.CALL_HIS_RECORD_INFO>();
 
@@ -735,6 +736,7 @@ namespace RALDETO
 					_Result = clsDataAccess.InitSetImport(
 						wk_dir,
 						false,				//設定書込み
+						ref stSetting,
 						ref stInitSelect,	//初期設定画面Group使用は対象外
 						ref T_LINEGROUP,		//回線グループ
 						ref T_GROUP,				//グループ設定
@@ -750,8 +752,8 @@ namespace RALDETO
 
 					//-------------データダウンロード終了----------------
 
-					fname = string.Format( "{0}\\{1}\\{2}\\{3}"
-						, ProgramBase._FtpWorkPath
+					fname = Path.Combine(
+						  ProgramBase._FtpWorkPath
 						, "TS-500_TAK"
 						, "SYUKEI"
 						, "ts500syu.bin"
@@ -785,11 +787,11 @@ namespace RALDETO
 					{
 						if ( iActMode == ActionMode.TS500F_Select )
 						{
-							clsSysLog = new CStatisticDownloadLogic( string.Format( "{0}\\{1}", Properties.Settings.Default.AutoDownloadFilePathHistory, "選択モード" ), T_GROUP, callHisInfoList );
+							clsSysLog = new CStatisticDownloadLogic( Path.Combine( Properties.Settings.Default.AutoDownloadFilePathHistory, "選択モード" ), T_GROUP, callHisInfoList );
 						}
 						else
 						{
-							clsSysLog = new CStatisticDownloadLogic( string.Format( "{0}\\{1}", Properties.Settings.Default.AutoDownloadFilePathHistory, "基本モード" ), T_GROUP, callHisInfoList );
+							clsSysLog = new CStatisticDownloadLogic( Path.Combine( Properties.Settings.Default.AutoDownloadFilePathHistory, "基本モード" ), T_GROUP, callHisInfoList );
 						}
 					}
 					CStatisticDownloadLogic.ERROR_CODE Emerr;

@@ -60,7 +60,7 @@ namespace RALDETO
             // form when it is false, and on success raises the command timeout to 30 seconds for
             // polling.
             bool _Connect = true;
-            string sWorkFolder = string.Format("{0}\\{1}", ProgramBase._FtpWorkPath, ProgramBase._STR_INFO_FOLDER);
+            string sWorkFolder = System.IO.Path.Combine(ProgramBase._FtpWorkPath, ProgramBase._STR_INFO_FOLDER);
             _dtStart = _dtEnd = DateTime.Now;
             // The arguments 10 and 30 size these structures. 30 matches the 30 channels listed
             // from ids 151 to 180.

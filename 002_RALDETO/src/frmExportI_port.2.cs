@@ -192,7 +192,7 @@ namespace RALDETO
                     // directly to the chosen drive.
                     if (_Mode == FileOperatMode.MachineRead || _Mode == FileOperatMode.MachineWrite)
                     {
-                        FilePath = string.Format(@"{0}\{1}", ProgramBase._FtpWorkPath, "TS-500_TAK");
+                        FilePath = Path.Combine(ProgramBase._FtpWorkPath, "TS-500_TAK");
                     }
                     else
                     {
@@ -214,7 +214,7 @@ namespace RALDETO
                             // This reads the message set already on the stick into
                             // _MesTblMachineWrite. If that import fails, the local table is used
                             // as the base instead.
-                            string TackPath = string.Format(@"{0}\{1}", _DriveName, "TS-500_TAK");
+                            string TackPath = Path.Combine(_DriveName, "TS-500_TAK");
 
                             cdbTable_Message2.ReadMessageTbl(ref MesTblMachineRead);
                             bool b = CDataAccess.MessageSetImport(TackPath, MessageCheck, 0, false, ref _MesTblMachineWrite, true, true, false);
@@ -276,7 +276,7 @@ namespace RALDETO
                                 ProgramBase.InitialMessageTbl(ref MesTbl, 0);
                                 // A full device read also clears the staging folder before new
                                 // files arrive.
-                                CDataAccess.DeleteExportFile(MesTbl, string.Format(@"{0}\{1}", ProgramBase._FtpWorkPath, "TS-500_TAK"), false, false, true, false);
+                                CDataAccess.DeleteExportFile(MesTbl, Path.Combine(ProgramBase._FtpWorkPath, "TS-500_TAK"), false, false, true, false);
                             }
 
                             // The database is copied to the temp path before the device read. If

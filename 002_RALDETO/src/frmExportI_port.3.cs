@@ -81,7 +81,7 @@ namespace RALDETO
 
             if (_Mode == FileOperatMode.UsbRead)
             {
-                string DirName = string.Format(@"{0}\{1}", _DriveName, "TS-500_NORBERIA");
+                string DirName = System.IO.Path.Combine(_DriveName, "TS-500_NORBERIA");
 
                 // If the set on the drive cannot be imported, the local message table with its
                 // initial values is used, so the list is never empty just because the import
@@ -102,7 +102,7 @@ namespace RALDETO
                 {
                     // Existence is checked per message as
                     // <drive>\TS-500_NORBERIA\MESSAGE\<WaveFile>.
-                    if (System.IO.File.Exists(string.Format(@"{0}\{1}\{2}", DirName, "MESSAGE", Message.WaveFile)))
+                    if (System.IO.File.Exists(System.IO.Path.Combine(DirName, "MESSAGE", Message.WaveFile)))
                     {
                         Message.ExistFlag = 1;
                     }
@@ -119,7 +119,7 @@ namespace RALDETO
                 byte[] userKey1 = new byte[] { 0x00, 0x00, 0x00, 0x00, 0x00, 0x00, 0x00, 0x00, 0x00, 0x00, 0x00, 0x00, 0x00, 0x00, 0x00, 0x00 };
                 byte[] initVector1 = new byte[] { 0x00, 0x00, 0x00, 0x00, 0x00, 0x00, 0x00, 0x00, 0x00, 0x00, 0x00, 0x00, 0x00, 0x00, 0x00, 0x00 };
                 Logic.CFtpLogic FtpLogic = new Logic.CFtpLogic(Logic.CCryptography.DecryptBytes(userKey1), Logic.CCryptography.DecryptBytes(initVector1));
-                string DirName = string.Format(@"{0}\{1}", Base.ProgramBase._FtpWorkPath, "TS-500_NORBERIA");
+                string DirName = System.IO.Path.Combine(Base.ProgramBase._FtpWorkPath, "TS-500_NORBERIA");
                 string FileList = string.Empty;
 
                 // When the unit's mode differs from the configured ActMode, only a plain transfer
@@ -179,7 +179,7 @@ namespace RALDETO
                 byte[] userKey1 = new byte[] { 0x00, 0x00, 0x00, 0x00, 0x00, 0x00, 0x00, 0x00, 0x00, 0x00, 0x00, 0x00, 0x00, 0x00, 0x00, 0x00 };
                 byte[] initVector1 = new byte[] { 0x00, 0x00, 0x00, 0x00, 0x00, 0x00, 0x00, 0x00, 0x00, 0x00, 0x00, 0x00, 0x00, 0x00, 0x00, 0x00 };
                 Logic.CFtpLogic FtpLogic = new Logic.CFtpLogic(Logic.CCryptography.DecryptBytes(userKey1), Logic.CCryptography.DecryptBytes(initVector1));
-                string DirName = string.Format(@"{0}\{1}", Base.ProgramBase._FtpWorkPath, "TS-500_NORBERIA");
+                string DirName = System.IO.Path.Combine(Base.ProgramBase._FtpWorkPath, "TS-500_NORBERIA");
                 string FileList = string.Empty;
 
                 Database.CDbTable_Message DbTable_Message = new Database.CDbTable_Message();

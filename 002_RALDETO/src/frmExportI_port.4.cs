@@ -170,11 +170,11 @@ namespace RALDETO
             }
 
             // パス設定
-            stPath = Environment.GetFolderPath(Environment.SpecialFolder.ApplicationData)
-                    + string.Format(@"\{0}\{1}\{2}\{3}", "FENTEBEX", "TS-500FPC", "Reg", "ts-500.db");
+            stPath = System.IO.Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.ApplicationData)
+                    , "FENTEBEX", "TS-500FPC", "Reg", "ts-500.db");
 
             // 初期DBで上書き
-            FileSystem.CopyFile(string.Format(@"{0}\{1}", System.Windows.Forms.Application.StartupPath, "ts-500.db"), stPath, true);
+            FileSystem.CopyFile(System.IO.Path.Combine(System.Windows.Forms.Application.StartupPath, "ts-500.db"), stPath, true);
             // パスワード設定
             if (!SqLite.SqlitePassSet())
             {
@@ -183,7 +183,7 @@ namespace RALDETO
                 ProgramBase.WriteTextLog(LogType.WARNING, 256, 0, string.Format("設定の読み込みに失敗しました。1回目({0})", SqLite.ErrorMessage));
                 // 初期データコピーが完了してない場合がある。
                 System.Threading.Thread.Sleep(1000);
-                FileSystem.CopyFile(string.Format(@"{0}\{1}", System.Windows.Forms.Application.StartupPath, "ts-500.db"), stPath, true);
+                FileSystem.CopyFile(System.IO.Path.Combine(System.Windows.Forms.Application.StartupPath, "ts-500.db"), stPath, true);
                 if (!SqLite.SqlitePassSet())
                 {
                     ProgramBase.WriteTextLog(LogType.WARNING, 256, 0, string.Format("設定の読み込みに失敗しました。2回目({0})", SqLite.ErrorMessage));

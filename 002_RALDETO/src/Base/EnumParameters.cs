@@ -356,7 +356,8 @@ namespace RALDETO.Base
         RECOVERY,
         WARNING,
         CAUTION,
-        UNKNOWN
+        UNKNOWN,
+        Common
     }
 
     /// <summary>
@@ -768,6 +769,7 @@ namespace RALDETO.Base
         /// </summary>
         public int MesCh;
         public bool MesCheck;
+        public int GrpNo;
     }
 
     /// <summary>

@@ -25,6 +25,11 @@ namespace RALDETO.Logic
     {
         public IpcRemoteObject RemoteObject { get; set; }
 
+        /// <summary>
+        /// チャンネルの保護（ensureSecurity）ができる実行環境か（Mono の unix チャンネルはできない）
+        /// </summary>
+        internal static readonly bool CanSecureChannel = Type.GetType("Mono.Runtime") == null;
+
         public CIpcServer()
         {
             IDictionary properties = new Hashtable();
@@ -35,7 +40,7 @@ namespace RALDETO.Logic
 
             // Registering a second channel with the same name in one process throws, so construct
             // this once.
-            ChannelServices.RegisterChannel(new IpcServerChannel(properties, null), true);
+            ChannelServices.RegisterChannel(new IpcServerChannel(properties, null), CanSecureChannel);
 
             this.RemoteObject = new IpcRemoteObject();
             RemotingServices.Marshal(this.RemoteObject, "RegUpF", typeof(IpcRemoteObject));
@@ -48,7 +53,7 @@ namespace RALDETO.Logic
 
         public CIpcClicent()
         {
-            ChannelServices.RegisterChannel(new IpcClientChannel(), true);
+            ChannelServices.RegisterChannel(new IpcClientChannel(), CIpcServer.CanSecureChannel);
             // GetObject only creates a proxy; a missing server surfaces on first member access,
             // not here.
             this.RemoteObject = Activator.GetObject(typeof(IpcRemoteObject), "ipc://IpcRegUpF/RegUpF") as IpcRemoteObject;
