@@ -94,6 +94,7 @@ INSERT INTO T_GROUP (GroupId, GroupName) SELECT i, 'グループ' || i FROM n;
 WITH RECURSIVE n(i) AS (SELECT 1 UNION ALL SELECT i + 1 FROM n WHERE i < 8)
 INSERT INTO T_LINEGROUP (LineId, GroupId, MessageChannelId, UseFlag) SELECT i, 1, 1, 1 FROM n;
 
+-- マスターパスワードの初期値は 0000（CCryptography で暗号化した形で保存する）
 INSERT INTO T_SETTING (Section, KeyName, KeyValue) VALUES
     ('AutoAccount', 'AutoAccount', '0'),
     ('AutoAccount', 'AutoStartMode', '0'),
@@ -107,8 +108,8 @@ INSERT INTO T_SETTING (Section, KeyName, KeyValue) VALUES
     ('Base', 'Mode', '2'),
     ('Base', 'Timer', '0'),
     ('Security', 'PasswordUse', '0'),
-    ('Security', 'Password', ''),
-    ('Security', 'PasswordCheck', ''),
+    ('Security', 'Password', '875F3ECC850F6E893C6501466E8436A4'),
+    ('Security', 'PasswordCheck', '875F3ECC850F6E893C6501466E8436A4'),
     ('Security', 'StartTime', ''),
     ('Security', 'EndTime', ''),
     ('Security', 'LogoffTime', '0'),

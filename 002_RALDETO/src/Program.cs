@@ -261,6 +261,7 @@ namespace RALDETO
 				if ( ProgramBase._stSequrity.PassUse == "0" )
 				{
 					ProgramBase._stLocalData.LoginUser = LoginUserMode.Master;
+					ProgramBase._stLocalData.Password = ProgramBase._stSequrity.Pass;
 				}
 
 				//初期設定取得

@@ -216,7 +216,37 @@ namespace RALDETO.Base
         /// </summary>
         public static bool LengthCheck(string item, string text, int max, ref string message)
         {
-            throw new NotImplementedException("[edit]");
+            if (text.Length > max)
+            {
+                message = string.Format("{0}は{1}文字以内で入力してください。", item, max);
+                return false;
+            }
+            foreach (char c in text)
+            {
+                if (char.IsControl(c) || !CanEncodeShiftJis(c))
+                {
+                    message = string.Format("{0}に使用できない文字が含まれています。", item);
+                    return false;
+                }
+            }
+            return true;
+        }
+
+        /// <summary>
+        /// 本体装置が扱える文字（Shift-JIS で表せる文字）か
+        /// </summary>
+        private static bool CanEncodeShiftJis(char c)
+        {
+            Encoding sjis = Encoding.GetEncoding("shift_jis", EncoderFallback.ExceptionFallback, DecoderFallback.ExceptionFallback);
+            try
+            {
+                sjis.GetBytes(new char[] { c });
+                return true;
+            }
+            catch (EncoderFallbackException)
+            {
+                return false;
+            }
         }
 
         /// <summary>

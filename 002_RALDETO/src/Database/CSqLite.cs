@@ -13,7 +13,7 @@ namespace RALDETO.Database
         /// <summary>
         /// データベースのパスワード
         /// </summary>
-        internal const string DB_PASSWORD = "TS500F-PC-DB";
+        private const string DB_PASSWORD = "TS500F-PC-DB";
 
         /// <summary>
         /// 接続（Open から Close まで有効）
@@ -27,7 +27,11 @@ namespace RALDETO.Database
         /// </summary>
         public void Open()
         {
-            Conn = new SQLiteConnection(Common.Database.CSqLiteCommandConnectionHelper.ConnectionString);
+            SQLiteConnectionStringBuilder builder = new SQLiteConnectionStringBuilder();
+            builder.DataSource = ProgramBase._DataBaseFilePath;
+            builder.Password = DB_PASSWORD;
+            builder.FailIfMissing = true;
+            Conn = new SQLiteConnection(builder.ToString());
             Conn.Open();
         }
 

@@ -1,0 +1,79 @@
+using System;
+using System.Collections.Generic;
+using System.Reflection;
+using System.Windows.Forms;
+
+namespace RALDETO.Tests
+{
+    /// <summary>
+    /// 画面のテスト用：非公開のコントロールとイベント処理を呼び、表示されたメッセージボックスを記録して閉じる
+    /// </summary>
+    public sealed class FormHelper : IDisposable
+    {
+        private const BindingFlags ANY = BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public;
+        private readonly Timer _Timer = new Timer() { Interval = 50 };
+
+        /// <summary>
+        /// 閉じたメッセージボックスの本文
+        /// </summary>
+        public readonly List<string> Messages = new List<string>();
+
+        public FormHelper()
+        {
+            _Timer.Tick += (s, e) =>
+            {
+                foreach (Form f in new List<Form>(Application.OpenForms.Cast()))
+                {
+                    if (f.GetType().Name == "MessageBoxForm")
+                    {
+                        Messages.Add(f.Controls.Count > 0 ? AllText(f) : f.Text);
+                        f.DialogResult = DialogResult.OK;
+                        f.Close();
+                    }
+                }
+            };
+            _Timer.Start();
+        }
+
+        private static string AllText(Control c)
+        {
+            string text = c.Text;
+            FieldInfo msg = c.GetType().GetField("msgbox_text", ANY);
+            return msg != null ? (string)msg.GetValue(c) : text;
+        }
+
+        public static T Field<T>(object obj, string name)
+        {
+            for (Type t = obj.GetType(); t != null; t = t.BaseType)
+            {
+                FieldInfo f = t.GetField(name, ANY);
+                if (f != null)
+                {
+                    return (T)f.GetValue(obj);
+                }
+            }
+            throw new MissingFieldException(name);
+        }
+
+        public static object Call(object obj, string name, params object[] args)
+        {
+            return obj.GetType().GetMethod(name, ANY).Invoke(obj, args);
+        }
+
+        public void Dispose()
+        {
+            _Timer.Dispose();
+        }
+    }
+
+    internal static class FormCollectionExtensions
+    {
+        public static IEnumerable<Form> Cast(this FormCollection forms)
+        {
+            foreach (Form f in forms)
+            {
+                yield return f;
+            }
+        }
+    }
+}
