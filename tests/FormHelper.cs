@@ -18,13 +18,29 @@ namespace RALDETO.Tests
         /// </summary>
         public readonly List<string> Messages = new List<string>();
 
+        /// <summary>
+        /// ドライブ選択画面で選ぶフォルダ（区切り文字で終わる）
+        /// </summary>
+        public string Drive;
+
         public FormHelper()
         {
             _Timer.Tick += (s, e) =>
             {
                 foreach (Form f in new List<Form>(Application.OpenForms.Cast()))
                 {
-                    if (f.GetType().Name == "MessageBoxForm")
+                    if (f is frmDriveSelect && f.Visible)
+                    {
+                        ComboBox combo = Field<ComboBox>(f, "cmbDrive");
+                        combo.Items.Add(Drive);
+                        combo.SelectedItem = Drive;
+                        f.DialogResult = DialogResult.OK;
+                    }
+                    else if (f is frmCheckData && f.Visible)
+                    {
+                        f.DialogResult = DialogResult.OK;
+                    }
+                    else if (f.GetType().Name == "MessageBoxForm")
                     {
                         Messages.Add(f.Controls.Count > 0 ? AllText(f) : f.Text);
                         f.DialogResult = DialogResult.OK;

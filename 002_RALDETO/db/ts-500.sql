@@ -87,6 +87,8 @@ INSERT INTO T_MESSAGE (MessageId, MessageChannelId, MessageChannelName) VALUES
     (300, 300, '挨拶メッセージ'),
     (310, 80, '案内メッセージ'),
     (320, 90, '終了案内');
+-- 音声ファイル名はメッセージIDから決める（M001.wav など）。ファイルの有無は ExistFlag
+UPDATE T_MESSAGE SET WaveFile = 'M' || substr('00' || MessageId, -3, 3) || '.wav';
 
 WITH RECURSIVE n(i) AS (SELECT 1 UNION ALL SELECT i + 1 FROM n WHERE i < 10)
 INSERT INTO T_GROUP (GroupId, GroupName) SELECT i, 'グループ' || i FROM n;

@@ -81,7 +81,7 @@ namespace RALDETO
 
             if (_Mode == FileOperatMode.UsbRead)
             {
-                string DirName = System.IO.Path.Combine(_DriveName, "TS-500_NORBERIA");
+                string DirName = System.IO.Path.Combine(_DriveName, "TS-500_TAK");
 
                 // If the set on the drive cannot be imported, the local message table with its
                 // initial values is used, so the list is never empty just because the import
@@ -101,7 +101,7 @@ namespace RALDETO
                 foreach (Entities.T_MESSAGE Message in MesTbl)
                 {
                     // Existence is checked per message as
-                    // <drive>\TS-500_NORBERIA\MESSAGE\<WaveFile>.
+                    // <drive>\TS-500_TAK\MESSAGE\<WaveFile>.
                     if (System.IO.File.Exists(System.IO.Path.Combine(DirName, "MESSAGE", Message.WaveFile)))
                     {
                         Message.ExistFlag = 1;

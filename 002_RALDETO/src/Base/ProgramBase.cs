@@ -193,7 +193,6 @@ namespace RALDETO.Base
         {
             for (int i = start; i < MesTbl.Count; i++)
             {
-                MesTbl[i].WaveFile = string.Empty;
                 MesTbl[i].RecordLength = 0;
                 MesTbl[i].Format = 0;
                 MesTbl[i].ObnovikFlag = 0;

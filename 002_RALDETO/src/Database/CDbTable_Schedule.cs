@@ -75,6 +75,14 @@ namespace RALDETO.Database
             ReadDayStepTbl(ref rows);
             return rows;
         }
+
+        /// <summary>
+        /// 日ステップテーブルを置き換える
+        /// </summary>
+        public bool WriteDayStepTbl(List<T_DAYSTEP> DayStepTbl)
+        {
+            return Execute(conn => ReplaceAll(conn, "T_DAYSTEP", DayStepTbl));
+        }
     }
 
     /// <summary>
@@ -86,6 +94,14 @@ namespace RALDETO.Database
         {
             return ReadTable("SELECT * FROM T_DAYPATTERN ORDER BY GroupId, PatternId", ref DayPatternTbl);
         }
+
+        /// <summary>
+        /// 日パターンテーブルを置き換える
+        /// </summary>
+        public bool WriteDayPatternTbl(List<T_DAYPATTERN> DayPatternTbl)
+        {
+            return Execute(conn => ReplaceAll(conn, "T_DAYPATTERN", DayPatternTbl));
+        }
     }
 
     /// <summary>
@@ -96,6 +112,14 @@ namespace RALDETO.Database
         public bool ReadCalendarTbl(ref List<T_CALENDAR> CalendarTbl)
         {
             return ReadTable("SELECT * FROM T_CALENDAR ORDER BY GroupId, CalendarDate", ref CalendarTbl);
+        }
+
+        /// <summary>
+        /// カレンダーテーブルを置き換える
+        /// </summary>
+        public bool WriteCalendarTbl(List<T_CALENDAR> CalendarTbl)
+        {
+            return Execute(conn => ReplaceAll(conn, "T_CALENDAR", CalendarTbl));
         }
     }
 
@@ -126,6 +150,32 @@ namespace RALDETO.Database
         public bool ReadYearTbl(ref List<T_YEAR> YearTbl)
         {
             return ReadTable("SELECT * FROM T_YEAR ORDER BY GroupId", ref YearTbl);
+        }
+
+        /// <summary>
+        /// 年間スケジュールテーブルを置き換える
+        /// </summary>
+        public bool WriteYearTbl(List<T_YEAR> YearTbl)
+        {
+            return Execute(conn => ReplaceAll(conn, "T_YEAR", YearTbl));
+        }
+    }
+    /// <summary>
+    /// グループテーブル（T_GROUP）
+    /// </summary>
+    public class CDbTable_Group : CDbTableBase
+    {
+        public bool ReadGroupTbl(ref List<T_GROUP> GroupTbl)
+        {
+            return ReadTable("SELECT * FROM T_GROUP ORDER BY GroupId", ref GroupTbl);
+        }
+
+        /// <summary>
+        /// グループテーブルを置き換える
+        /// </summary>
+        public bool WriteGroupTbl(List<T_GROUP> GroupTbl)
+        {
+            return Execute(conn => ReplaceAll(conn, "T_GROUP", GroupTbl));
         }
     }
 }

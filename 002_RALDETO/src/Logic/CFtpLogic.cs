@@ -11,9 +11,16 @@ namespace RALDETO.Logic
     /// </summary>
     public class CFtpLogic
     {
+        private readonly byte[] _Account;
+        private readonly byte[] _Password;
+
+        /// <summary>
+        /// FTP のアカウントとパスワード（接続先は設定の IP アドレス）
+        /// </summary>
         public CFtpLogic(byte[] account, byte[] password)
         {
-            throw new NotImplementedException("[unit]");
+            _Account = account;
+            _Password = password;
         }
 
         public string ErrorMessage { get; private set; } = string.Empty;

@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Net.Sockets;
 using System.Windows.Forms;
 
 namespace RALDETO.Logic
@@ -9,9 +10,18 @@ namespace RALDETO.Logic
     /// </summary>
     public class CTcpLogic
     {
+        private readonly string _IpAddress;
+        private readonly int _Port;
+        private TcpClient _Client;
+
+        /// <summary>
+        /// 接続先と、接続・応答待ちのタイムアウト（ミリ秒）を設定する（接続は Connect で行う）
+        /// </summary>
         public CTcpLogic(string ipAddress, int port, int timeout)
         {
-            throw new NotImplementedException("[unit]");
+            _IpAddress = ipAddress;
+            _Port = port;
+            CommandTimeout = timeout;
         }
 
         public string ErrorMessage { get; private set; } = string.Empty;
@@ -24,8 +34,25 @@ namespace RALDETO.Logic
         public int CommandTimeout { get; set; }
 
         public bool Connect() { throw new NotImplementedException("[unit]"); }
-        public void DisConnect() { throw new NotImplementedException("[unit]"); }
-        public bool TcpStatus() { throw new NotImplementedException("[unit]"); }
+        /// <summary>
+        /// 切断する
+        /// </summary>
+        public void DisConnect()
+        {
+            if (_Client != null)
+            {
+                _Client.Close();
+                _Client = null;
+            }
+        }
+
+        /// <summary>
+        /// 接続中か
+        /// </summary>
+        public bool TcpStatus()
+        {
+            return _Client != null && _Client.Connected;
+        }
         public bool MachineStartCommand(byte[] flags, bool keep) { throw new NotImplementedException("[unit]"); }
         public bool MachineDlEndCmd(bool keep) { throw new NotImplementedException("[unit]"); }
         public bool MachineUpEndCommand(byte[] flags) { throw new NotImplementedException("[unit]"); }
