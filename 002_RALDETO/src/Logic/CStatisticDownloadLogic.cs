@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Linq;
 
 using RALDETO.Entities;
 
@@ -28,7 +29,29 @@ namespace RALDETO.Logic
         public ERROR_CODE WriteStatisticDataToExcel(CStatisticDownloadData.RECORD_TYPE type) { throw new NotImplementedException("[tally]"); }
         public ERROR_CODE WriteStatisticDataToExcel(CStatisticDownloadData.RECORD_TYPE type, bool groupUse) { throw new NotImplementedException("[tally]"); }
 
-        public static long GetTotalCallCount(CStatisticDownloadData.CALL_HIS_MONITOR_INFO info) { throw new NotImplementedException("[monitor]"); }
-        public static string GetTimeStr(long seconds) { throw new NotImplementedException("[monitor]"); }
+        /// <summary>
+        /// 総着信件数（全グループの着信件数の合計）
+        /// </summary>
+        public static long GetTotalCallCount(CStatisticDownloadData.CALL_HIS_MONITOR_INFO info)
+        {
+            return info.GroupInfo.Sum(x => x.LineCallCount);
+        }
+
+        /// <summary>
+        /// 秒数の表示文字列（例：3725 → "1時間2分5秒"、0 → "0秒"）
+        /// </summary>
+        public static string GetTimeStr(long seconds)
+        {
+            string text = string.Empty;
+            if (seconds >= 3600)
+            {
+                text += string.Format("{0}時間", seconds / 3600);
+            }
+            if (seconds >= 60)
+            {
+                text += string.Format("{0}分", seconds / 60 % 60);
+            }
+            return text + string.Format("{0}秒", seconds % 60);
+        }
     }
 }
