@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Diagnostics;
 using System.Drawing;
 using System.IO;
 using System.Text;
@@ -251,9 +252,28 @@ namespace RALDETO.Base
         /// <summary>
         /// 他のアプリケーションを起動する（既に起動中なら起動しない）
         /// </summary>
+        /// <param name="runningCount">起動中の数（起動に失敗した時は -1）</param>
+        /// <param name="withArgument">true:引数を付けて起動する（自動集計マネージャーからの起動）</param>
+        /// <param name="processName">実行ファイル名</param>
+        /// <param name="path">実行ファイルのパス</param>
+        /// <returns>起動した時 true</returns>
         public static bool ExecuteOtherApplication(ref int runningCount, bool withArgument, string processName, string path)
         {
-            throw new NotImplementedException("[tally]");
+            runningCount = Process.GetProcessesByName(Path.GetFileNameWithoutExtension(processName)).Length;
+            if (runningCount > 0)
+            {
+                return false;
+            }
+            try
+            {
+                Process.Start(path, withArgument ? "MAG" : string.Empty);
+                return true;
+            }
+            catch (Exception)
+            {
+                runningCount = -1;
+                return false;
+            }
         }
 
         /// <summary>

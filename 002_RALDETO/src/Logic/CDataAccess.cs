@@ -304,10 +304,48 @@ namespace RALDETO.Logic
 
         #endregion
 
+        #region 集計ファイル
+
+        /// <summary>
+        /// 集計ファイルの着信記録と動作モードを読み込む
+        /// 形式："TS5S" 動作モード(1) 件数(4) の後に 17 バイトのレコード：
+        /// 時刻(年(2) 月 日 時 分 秒 予備) 回線(1) グループ(1) 秒数(4) チャンネル(2) 話中(1)。数値はビッグエンディアン
+        /// </summary>
         public bool ReadStatisticDataFile(string file, ref List<CStatisticDownloadData.CALL_HIS_RECORD_INFO> records, ref ActionMode mode)
         {
-            throw new NotImplementedException("[tally]");
+            List<CStatisticDownloadData.CALL_HIS_RECORD_INFO> list = new List<CStatisticDownloadData.CALL_HIS_RECORD_INFO>();
+            ActionMode fileMode = mode;
+            bool result = Run(() =>
+            {
+                byte[] data = File.ReadAllBytes(file);
+                if (data.Length < 9 || System.Text.Encoding.ASCII.GetString(data, 0, 4) != "TS5S")
+                {
+                    throw new Exception("集計ファイルの形式が違います。");
+                }
+                fileMode = (ActionMode)data[4];
+                long count = CStatisticDownloadData.ReadUInt(data, 5);
+                for (int i = 0, pos = 9; i < count; i++, pos += 17)
+                {
+                    list.Add(new CStatisticDownloadData.CALL_HIS_RECORD_INFO()
+                    {
+                        CallTime = CStatisticDownloadData.ReadTime(data, pos),
+                        LineNo = data[pos + 8],
+                        GroupId = data[pos + 9],
+                        Seconds = CStatisticDownloadData.ReadUInt(data, pos + 10),
+                        Channel = (short)((data[pos + 14] << 8) | data[pos + 15]),
+                        Busy = data[pos + 16] == 1
+                    });
+                }
+            });
+            if (result)
+            {
+                records = list;
+                mode = fileMode;
+            }
+            return result;
         }
+
+        #endregion
 
         #region ファイル形式
 

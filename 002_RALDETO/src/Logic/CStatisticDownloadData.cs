@@ -19,10 +19,28 @@ namespace RALDETO.Logic
         }
 
         /// <summary>
-        /// 着信記録１件
+        /// 着信記録１件（集計ファイル ts500syu.bin の１レコード）
         /// </summary>
         public class CALL_HIS_RECORD_INFO
         {
+            /// <summary>
+            /// 着信時刻
+            /// </summary>
+            public DateTime CallTime;
+            public int LineNo;
+            public int GroupId;
+            /// <summary>
+            /// 通話時間（全回線話中の記録は話中時間）、秒
+            /// </summary>
+            public long Seconds;
+            /// <summary>
+            /// 聞いたメッセージのチャンネル（選択モード：1～30 情報、80 案内、90 終了案内、0 なし）
+            /// </summary>
+            public int Channel;
+            /// <summary>
+            /// 全回線話中の記録
+            /// </summary>
+            public bool Busy;
         }
 
         /// <summary>
