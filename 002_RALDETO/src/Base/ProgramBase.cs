@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.Diagnostics;
 using System.Drawing;
 using System.IO;
+using System.Linq;
 using System.Text;
 
 using RALDETO.Entities;
@@ -259,7 +260,7 @@ namespace RALDETO.Base
         /// <returns>起動した時 true</returns>
         public static bool ExecuteOtherApplication(ref int runningCount, bool withArgument, string processName, string path)
         {
-            runningCount = Process.GetProcessesByName(Path.GetFileNameWithoutExtension(processName)).Length;
+            runningCount = Process.GetProcesses().Count(x => IsProcessOf(x, processName));
             if (runningCount > 0)
             {
                 return false;
@@ -272,6 +273,26 @@ namespace RALDETO.Base
             catch (Exception)
             {
                 runningCount = -1;
+                return false;
+            }
+        }
+
+        /// <summary>
+        /// プロセスが実行ファイル processName のものか（Mono では実行ファイルがコマンドラインの引数になる）
+        /// </summary>
+        private static bool IsProcessOf(Process process, string processName)
+        {
+            try
+            {
+                if (process.ProcessName == Path.GetFileNameWithoutExtension(processName))
+                {
+                    return true;
+                }
+                string cmdline = string.Format("/proc/{0}/cmdline", process.Id);
+                return File.Exists(cmdline) && File.ReadAllText(cmdline).Split('\0').Any(x => Path.GetFileName(x) == processName);
+            }
+            catch (Exception)
+            {
                 return false;
             }
         }
