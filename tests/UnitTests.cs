@@ -76,6 +76,42 @@ namespace RALDETO.Tests
         }
 
         [Fact]
+        public void PartialWriteKeepsTheOtherMessagesAndAllMessagesReplacesThem()
+        {
+            string store = Path.Combine(ProgramBase._RegPath, "MESSAGE");
+            Directory.CreateDirectory(store);
+            List<T_MESSAGE> tbl = Messages();
+            foreach (T_MESSAGE m in tbl.Where(x => x.MessageId <= 2))
+            {
+                File.WriteAllBytes(Path.Combine(store, m.WaveFile), new byte[800]);
+                m.ExistFlag = 1;
+            }
+            Assert.True(new CDbTable_Message().WriteMessageTbl(tbl));
+            using (UnitStub unit = new UnitStub())
+            using (FormHelper helper = new FormHelper())
+            {
+                Export(FileOperatMode.MachineWrite, helper);
+                tbl = Messages();
+                tbl.First(x => x.MessageId == 1).ExistFlag = 0;
+                tbl.First(x => x.MessageId == 3).ExistFlag = 1;
+                File.WriteAllBytes(Path.Combine(store, "M003.wav"), new byte[800]);
+                Assert.True(new CDbTable_Message().WriteMessageTbl(tbl));
+
+                using (frmExportIｍport form = new frmExportIｍport(FileOperatMode.MachineWrite))
+                {
+                    form.Show();
+                    FormHelper.Field<DataGridView>(form, "dgvMes").Rows.Cast<DataGridViewRow>().First(r => (string)r.Cells[1].Value == "3").Cells[0].Value = true;
+                    FormHelper.Call(form, "btnExport_Click", null, EventArgs.Empty);
+                }
+                Assert.Equal("設定の書き込みに成功しました。", helper.Messages.Last());
+                Assert.Equal(new[] { "M001.wav", "M002.wav", "M003.wav" }, Directory.GetFiles(unit.Ftp("MESSAGE")).Select(Path.GetFileName).OrderBy(x => x).ToArray());
+
+                Export(FileOperatMode.MachineWrite, helper);
+                Assert.Equal(new[] { "M002.wav", "M003.wav" }, Directory.GetFiles(unit.Ftp("MESSAGE")).Select(Path.GetFileName).OrderBy(x => x).ToArray());
+            }
+        }
+
+        [Fact]
         public void UnitThatIsNotThereClosesTheScreen()
         {
             ProgramBase._stInitSelect.Port = 1;

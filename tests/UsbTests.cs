@@ -110,6 +110,27 @@ namespace RALDETO.Tests
         }
 
         [Fact]
+        public void StickOfAnotherModeIsRefused()
+        {
+            CDataAccess data = new CDataAccess();
+            Assert.True(data.InitSetExport(Path.Combine(_Stick, "TS-500_TAK")));
+            Assert.True(new CDbTable_Setting().WriteSystemSetting("Base", "Mode", "3"));
+            ProgramBase._stInitSelect.ActMode = ActionMode.TS500F_Select;
+            using (FormHelper helper = new FormHelper())
+            {
+                using (frmExportIｍport form = Open(FileOperatMode.UsbRead, _Stick))
+                {
+                    FormHelper.Field<CheckBox>(form, "chbInitSet").Checked = true;
+                    FormHelper.Call(form, "btnExport_Click", null, EventArgs.Empty);
+                }
+                Assert.Equal("設定されている動作モードと読み込むデータの\n動作モードが異なる為、データを読み込めません。", helper.Messages.Last());
+            }
+            List<T_SETTING> mode = new List<T_SETTING>();
+            Assert.True(new CDbTable_Setting().ReadSystemSetting(ref mode, "Base", "Mode"));
+            Assert.Equal("3", mode[0].KeyValue);
+        }
+
+        [Fact]
         public void NothingTickedIsRefused()
         {
             using (FormHelper helper = new FormHelper())

@@ -7,7 +7,7 @@ runner="$(dotnet nuget locals global-packages -l | sed 's/^global-packages: //')
 home="$(mktemp -d)"
 trap 'rm -rf "$home"' EXIT
 status=0
-HOME="$home" xvfb-run -a mono "$runner" tests/bin/Debug/net48/Tests.dll -parallel none -noshadow "$@" | tee "$home/out.txt" || status=$?
+HOME="$home" timeout 1800 xvfb-run -a mono "$runner" tests/bin/Debug/net48/Tests.dll -parallel none -noshadow "$@" | tee "$home/out.txt" || status=$?
 summary=$(grep -o 'Total: [0-9]*, Errors: [0-9]*, Failed: [0-9]*, Skipped: [0-9]*' "$home/out.txt" | tail -1 | tr -dc '0-9 ')
 if [ -n "$summary" ]; then
   read -r total errors failed skipped <<<"$summary"

@@ -377,7 +377,7 @@ namespace RALDETO.Logic
         /// <summary>
         /// 画面で選択されたチャンネルのメッセージID（現在の動作モード）
         /// </summary>
-        private static HashSet<int> SelectedIds(List<stExportMes> MesCheck)
+        internal static HashSet<int> SelectedIds(List<stExportMes> MesCheck)
         {
             return new HashSet<int>(MesCheck.Where(x => x.MesCheck).Select(x => CCommonLogic.GetMessageId(x.MesCh, ProgramBase._stInitSelect.ActMode)));
         }

@@ -8,7 +8,6 @@ using System.Xml.Linq;
 
 using RALDETO.Base;
 using RALDETO.Entities;
-using RALDETO.SoundLogic;
 
 namespace RALDETO.Logic
 {
@@ -59,7 +58,7 @@ namespace RALDETO.Logic
                 {
                     string list = Path.Combine(dir, FILE_MESSAGE);
                     Download(FILE_MESSAGE, list);
-                    HashSet<int> ids = SelectedIds(MesCheck);
+                    HashSet<int> ids = CDataAccess.SelectedIds(MesCheck);
                     foreach (XElement m in XElement.Load(list).Elements("T_MESSAGE").Where(x => ids.Contains((int)x.Attribute("MessageId")) && (int)x.Attribute("ExistFlag") == 1))
                     {
                         string wave = (string)m.Attribute("WaveFile");
@@ -89,7 +88,7 @@ namespace RALDETO.Logic
                 {
                     MakeDirectory(FOLDER_UPLOAD + "/" + FOLDER_MESSAGE);
                     Upload(Path.Combine(dir, FILE_MESSAGE), FOLDER_UPLOAD + "/" + FILE_MESSAGE);
-                    HashSet<int> ids = SelectedIds(MesCheck);
+                    HashSet<int> ids = CDataAccess.SelectedIds(MesCheck);
                     foreach (T_MESSAGE m in MesTbl.Where(x => ids.Contains(x.MessageId) && x.ExistFlag == 1))
                     {
                         string wave = Path.Combine(dir, FOLDER_MESSAGE, m.WaveFile);
@@ -151,11 +150,6 @@ namespace RALDETO.Logic
                 ErrorMessage = ex.Message;
                 return false;
             }
-        }
-
-        private static HashSet<int> SelectedIds(List<stExportMes> MesCheck)
-        {
-            return new HashSet<int>(MesCheck.Where(x => x.MesCheck).Select(x => CCommonLogic.GetMessageId(x.MesCh, ProgramBase._stInitSelect.ActMode)));
         }
 
         private FtpWebRequest Request(string path, string method)
