@@ -234,14 +234,18 @@ namespace RALDETO.Base
         }
 
         /// <summary>
+        /// 表せない文字で例外になる Shift-JIS
+        /// </summary>
+        private static readonly Encoding SHIFT_JIS = Encoding.GetEncoding("shift_jis", EncoderFallback.ExceptionFallback, DecoderFallback.ExceptionFallback);
+
+        /// <summary>
         /// 本体装置が扱える文字（Shift-JIS で表せる文字）か
         /// </summary>
         private static bool CanEncodeShiftJis(char c)
         {
-            Encoding sjis = Encoding.GetEncoding("shift_jis", EncoderFallback.ExceptionFallback, DecoderFallback.ExceptionFallback);
             try
             {
-                sjis.GetBytes(new char[] { c });
+                SHIFT_JIS.GetBytes(new char[] { c });
                 return true;
             }
             catch (EncoderFallbackException)

@@ -239,7 +239,7 @@ namespace RALDETO.Logic
                 stream.Write(frame, 0, frame.Length);
 
                 byte[] length = ReadExact(stream, 4);
-                byte[] reply = ReadExact(stream, (length[0] << 24) | (length[1] << 16) | (length[2] << 8) | length[3]);
+                byte[] reply = ReadExact(stream, (int)CStatisticDownloadData.ReadUInt(length, 0));
                 if (reply.Length < REPLY_HEADER || ((reply[0] << 8) | reply[1]) != command)
                 {
                     throw new IOException("本体装置の応答が不正です。");
