@@ -95,8 +95,9 @@ class Unit:
             rows += [(310, 80, "案内メッセージ"), (320, 90, "終了案内")]
         xml = '<TS500 model="TS-500F" mode="%s">\n' % MODES[mode]
         for mid, ch, name in sorted(rows):
-            xml += ('  <T_MESSAGE MessageId="%d" MessageChannelId="%d" MessageChannelName="%s" WaveFile="M%03d.wav" '
-                    'ViewColor="16777215" ExistFlag="0" />\n') % (mid, ch, name, mid)
+            xml += ('  <T_MESSAGE MessageId="%d" MessageChannelId="%d" MessageChannelName="%s" MessageChannelNamePBS="" '
+                    'WaveFile="M%03d.wav" RecordLength="0" ViewColor="16777215" ObnovikFlag="0" UseFlag="0" '
+                    'ExistFlag="0" Format="0" />\n') % (mid, ch, name, mid)
         with open(os.path.join(self.ftp, "MESSAGE.xml"), "w", encoding="utf-8") as f:
             f.write(xml + "</TS500>\n")
 

@@ -92,11 +92,18 @@ namespace RALDETO.Tests
                 FormHelper.Field<TextBox>(form, "txtOldPassword").Text = "0000";
                 FormHelper.Call(form, "btnOk_Click", null, EventArgs.Empty);
                 Assert.Equal("パスワードを更新しました。", helper.Messages.Last());
+
+                // a second change in the same run takes the new password as the old one
+                FormHelper.Field<TextBox>(form, "txtOldPassword").Text = "2468";
+                FormHelper.Field<TextBox>(form, "txtNewPassword1").Text = "1357";
+                FormHelper.Field<TextBox>(form, "txtNewPassword2").Text = "1357";
+                FormHelper.Call(form, "btnOk_Click", null, EventArgs.Empty);
+                Assert.Equal("パスワードを更新しました。", helper.Messages.Last());
             }
             stSequrity read = new stSequrity();
             read.init(ref read);
             Assert.True(new CSettingLogic().ReadSequrity(ref read));
-            Assert.Equal(CCryptography.ToHexString(CCryptography.EncryptString("2468")), read.Pass);
+            Assert.Equal(CCryptography.ToHexString(CCryptography.EncryptString("1357")), read.Pass);
         }
     }
 }

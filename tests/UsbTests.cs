@@ -180,6 +180,13 @@ namespace RALDETO.Tests
             Assert.Equal("一番", read.First(x => x.MessageId == 1).MessageChannelName);
             Assert.Equal("変更二", read.First(x => x.MessageId == 2).MessageChannelName);
             Assert.True(File.Exists(Path.Combine(_Store, "M001.wav")));
+
+            // all messages: a channel the files give no sound has none afterwards, local wave or not
+            tbl.First(x => x.MessageId == 2).ExistFlag = 0;
+            File.Delete(Path.Combine(_Stick, "MESSAGE", "M002.wav"));
+            Assert.True(data.MessageSetExport(_Stick, tbl, check, 2, true));
+            Assert.True(data.MessageSetImport(_Stick, check, 2, true, ref tbl, true, true, true));
+            Assert.Equal(new[] { 1, 0 }, Messages().Where(x => x.MessageId <= 2).OrderBy(x => x.MessageId).Select(x => x.ExistFlag));
         }
 
         [Fact]

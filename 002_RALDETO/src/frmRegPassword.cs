@@ -253,6 +253,7 @@ namespace RALDETO
                 return false;
             }
             // 現在情報の更新
+            ProgramBase._stLocalData.Password = strCryptNewPass;
             // マスターユーザーの場合
             if (ProgramBase._stLocalData.LoginUser == LoginUserMode.Master)
             {

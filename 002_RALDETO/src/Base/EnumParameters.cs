@@ -347,8 +347,8 @@ namespace RALDETO.Base
     }
 
     /// <summary>
-    /// Members are numbered 0 to 4 in declaration order. UNKNOWN is last, so new types added before
-    /// it would change its number.
+    /// Members are numbered 0 to 5 in declaration order. UNKNOWN is 4, so new types are added after
+    /// it (as Common is) and never before it, which would change its number.
     /// </summary>
     public enum LogType
     {

@@ -253,7 +253,8 @@ namespace RALDETO.Logic
                         continue;
                     }
                     string wave = Path.Combine(dir, FOLDER_MESSAGE, src.WaveFile);
-                    if (sound && src.ExistFlag == 1 && File.Exists(wave))
+                    bool withSound = sound && src.ExistFlag == 1 && File.Exists(wave);
+                    if (withSound)
                     {
                         File.Copy(wave, Path.Combine(store, src.WaveFile), true);
                     }
@@ -261,7 +262,7 @@ namespace RALDETO.Logic
                     {
                         p.SetValue(dst, p.GetValue(src));
                     }
-                    dst.ExistFlag = File.Exists(Path.Combine(store, dst.WaveFile)) ? 1 : 0;
+                    dst.ExistFlag = withSound ? 1 : 0;
                 }
                 WriteDbMessage(table);
             });
