@@ -27,10 +27,10 @@ namespace RALDETO.Logic
     partial class CDataAccess
     {
         private const string MODEL = "TS-500F";
-        private const string FILE_SETTING = "SETTING.xml";
-        private const string FILE_SCHEDULE = "SCHEDULE.xml";
-        private const string FILE_MESSAGE = "MESSAGE.xml";
-        private const string FOLDER_MESSAGE = "MESSAGE";
+        internal const string FILE_SETTING = "SETTING.xml";
+        internal const string FILE_SCHEDULE = "SCHEDULE.xml";
+        internal const string FILE_MESSAGE = "MESSAGE.xml";
+        internal const string FOLDER_MESSAGE = "MESSAGE";
         private const string ERR_MODE = "動作モードが異なります。\nファイルを確認してください。";
         private const string ERR_MODEL = "同一モデルのファイルを使用してください。";
 
@@ -333,7 +333,7 @@ namespace RALDETO.Logic
                         LineNo = data[pos + 8],
                         GroupId = data[pos + 9],
                         Seconds = CStatisticDownloadData.ReadUInt(data, pos + 10),
-                        Channel = (short)((data[pos + 14] << 8) | data[pos + 15]),
+                        Channel = (short)CStatisticDownloadData.ReadUShort(data, pos + 14),
                         Busy = data[pos + 16] == 1
                     });
                 }

@@ -19,10 +19,10 @@ namespace RALDETO.Logic
     public class CFtpLogic
     {
         private const int FTP_PORT = 21;
-        private const string FILE_SETTING = "SETTING.xml";
-        private const string FILE_SCHEDULE = "SCHEDULE.xml";
-        private const string FILE_MESSAGE = "MESSAGE.xml";
-        private const string FOLDER_MESSAGE = "MESSAGE";
+        private const string FILE_SETTING = CDataAccess.FILE_SETTING;
+        private const string FILE_SCHEDULE = CDataAccess.FILE_SCHEDULE;
+        private const string FILE_MESSAGE = CDataAccess.FILE_MESSAGE;
+        private const string FOLDER_MESSAGE = CDataAccess.FOLDER_MESSAGE;
         private const string FOLDER_UPLOAD = "UPLOAD";
         private const string FOLDER_SYUKEI = "SYUKEI";
         private const string FILE_SYUKEI = "ts500syu.bin";

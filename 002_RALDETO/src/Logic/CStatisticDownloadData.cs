@@ -153,11 +153,19 @@ namespace RALDETO.Logic
         }
 
         /// <summary>
+        /// 2バイト（ビッグエンディアン）の符号なし整数
+        /// </summary>
+        internal static int ReadUShort(byte[] buffer, int pos)
+        {
+            return (buffer[pos] << 8) | buffer[pos + 1];
+        }
+
+        /// <summary>
         /// 時刻（年(2) 月 日 時 分 秒 予備）
         /// </summary>
         internal static DateTime ReadTime(byte[] buffer, int pos)
         {
-            return new DateTime((buffer[pos] << 8) | buffer[pos + 1], buffer[pos + 2], buffer[pos + 3], buffer[pos + 4], buffer[pos + 5], buffer[pos + 6]);
+            return new DateTime(ReadUShort(buffer, pos), buffer[pos + 2], buffer[pos + 3], buffer[pos + 4], buffer[pos + 5], buffer[pos + 6]);
         }
     }
 }

@@ -177,11 +177,11 @@ namespace RALDETO.Logic
             foreach (List<short> list in lists)
             {
                 list.Clear();
-                int count = (reply[pos] << 8) | reply[pos + 1];
+                int count = CStatisticDownloadData.ReadUShort(reply, pos);
                 pos += 2;
                 for (int i = 0; i < count; i++, pos += 2)
                 {
-                    list.Add((short)((reply[pos] << 8) | reply[pos + 1]));
+                    list.Add((short)CStatisticDownloadData.ReadUShort(reply, pos));
                 }
             }
             return true;
@@ -240,7 +240,7 @@ namespace RALDETO.Logic
 
                 byte[] length = ReadExact(stream, 4);
                 byte[] reply = ReadExact(stream, (int)CStatisticDownloadData.ReadUInt(length, 0));
-                if (reply.Length < REPLY_HEADER || ((reply[0] << 8) | reply[1]) != command)
+                if (reply.Length < REPLY_HEADER || CStatisticDownloadData.ReadUShort(reply, 0) != command)
                 {
                     throw new IOException("本体装置の応答が不正です。");
                 }
