@@ -39,6 +39,25 @@ namespace RALDETO.Tests
             ProgramBase._stInitSelect.ActMode = ActionMode.TS500F_Basic;
             Assert.True(logic.ReadChannel(1, 99));
             Assert.Equal("メッセージ2", logic.GetChannelName(2));
+
+            // a failed read leaves empty rows that can still be selected and drawn
+            string path = ProgramBase._DataBaseFilePath;
+            ProgramBase._DataBaseFilePath = path + ".missing";
+            using (FormHelper helper = new FormHelper())
+            using (frmChannelEdit form = new frmChannelEdit())
+            {
+                form.Show();
+                Assert.Equal("設定の読み込みに失敗しました。", helper.Messages.Single());
+                DataGridView grid = FormHelper.Field<DataGridView>(form, "dgvChannel");
+                Exception thrown = null;
+                System.Threading.ThreadExceptionEventHandler record = (s, e) => thrown = e.Exception;
+                Application.ThreadException += record;
+                grid.Rows[0].Selected = true;
+                grid.Refresh();
+                Application.ThreadException -= record;
+                Assert.Null(thrown);
+            }
+            ProgramBase._DataBaseFilePath = path;
         }
 
         [Fact]

@@ -73,7 +73,15 @@ namespace RALDETO.Tests
 
         public static object Call(object obj, string name, params object[] args)
         {
-            return obj.GetType().GetMethod(name, ANY).Invoke(obj, args);
+            object result = obj.GetType().GetMethod(name, ANY).Invoke(obj, args);
+            // 作業スレッドが処理中画面を閉じて破棄し終えるまで待つ（その前に画面を破棄すると作業スレッドの Invoke が失敗する）
+            FieldInfo field = obj.GetType().GetField("_waitProgressForm", ANY);
+            Form wait = field == null ? null : (Form)field.GetValue(obj);
+            while (wait != null && !wait.IsDisposed)
+            {
+                Application.DoEvents();
+            }
+            return result;
         }
 
         public void Dispose()

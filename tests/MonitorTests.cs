@@ -83,6 +83,18 @@ namespace RALDETO.Tests
                     WaitFor(() => all.Text == "0件" && group.Text == "0件");
                     FormHelper.Call(form, "btnReturn_Click", null, EventArgs.Empty);
                 }
+
+                // no group holds a line: nothing to choose, the totals are still polled
+                lines.ForEach(x => x.GroupId = 0);
+                Assert.True(lineTbl.WriteLineGrpTbl(lines, false, false));
+                Prepare(unit, ActionMode.TS500F_Basic, "C," + Now(1) + ",1,1,30,0");
+                using (frmCountMonitor form = new frmCountMonitor())
+                {
+                    form.Show();
+                    Assert.Empty(FormHelper.Field<ComboBox>(form, "cbxGroup").Items);
+                    WaitFor(() => FormHelper.Field<Label>(form, "lblAllCallCount").Text == "1件");
+                    FormHelper.Call(form, "btnReturn_Click", null, EventArgs.Empty);
+                }
             }
         }
 
@@ -113,6 +125,16 @@ namespace RALDETO.Tests
         {
             using (FormHelper helper = new FormHelper())
             {
+                using (UnitStub unit = new UnitStub())
+                {
+                    // a unit whose message list can't be fetched ends the monitor as it opens
+                    Prepare(unit, ActionMode.TS500F_Basic);
+                    File.Delete(unit.Ftp("MESSAGE.xml"));
+                    frmCountMonitor noList = new frmCountMonitor();
+                    noList.Show();
+                    WaitFor(() => noList.IsDisposed);
+                    Assert.Equal("本体装置との通信に失敗しました。", helper.Messages.Last());
+                }
                 frmCountMonitor form = new frmCountMonitor();
                 using (UnitStub unit = new UnitStub())
                 {

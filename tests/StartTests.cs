@@ -143,6 +143,27 @@ namespace RALDETO.Tests
             List<T_LINEGROUP> read = new List<T_LINEGROUP>();
             Assert.True(table.ReadLineGroupTbl(ref read));
             Assert.Equal(new[] { 1, 0, 0, 4 }, new[] { read[0].GroupId, read[1].UseFlag, read[2].MessageChannelId, read[3].GroupId });
+
+            // the database handed in is the one corrected
+            Assert.True(table.WriteLineGrpTbl(lines, false, false));
+            string path = ProgramBase._DataBaseFilePath;
+            CSqLite db = new CSqLite();
+            db.Open();
+            ProgramBase._DataBaseFilePath = path + ".missing";
+            Assert.True(_Logic.CorrectSetting(db));
+            db.Close(true);
+            ProgramBase._DataBaseFilePath = path;
+            Assert.True(table.ReadLineGroupTbl(ref read));
+            Assert.Equal(1, read[0].GroupId);
+        }
+
+        [Fact]
+        public void ProcessingDialogTellsTheCallerThatItsActionFailed()
+        {
+            using (frmProcessingMessage wait = new frmProcessingMessage() { _BackGroundAction = () => { throw new System.IO.IOException(); } })
+            {
+                Assert.Equal(System.Windows.Forms.DialogResult.Abort, wait.ShowDialog());
+            }
         }
     }
 }

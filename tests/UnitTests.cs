@@ -190,5 +190,43 @@ namespace RALDETO.Tests
                 Assert.NotEmpty(ftp.ErrorMessage);
             }
         }
+
+        [Fact]
+        public void UnitWriteCheckListsTheMessagesTheSettingsNeed()
+        {
+            // a B Basic unit written with all of the B Select settings is checked as select mode
+            Assert.True(new CDbTable_Setting().WriteSystemSetting("Base", "Mode", ((int)ActionMode.TS500B_Select).ToString()));
+            ProgramBase._stInitSelect.ActMode = ActionMode.TS500B_Select;
+            using (UnitStub unit = new UnitStub((int)ActionMode.TS500B_Basic))
+            using (FormHelper helper = new FormHelper())
+            using (frmExportIｍport form = new frmExportIｍport(FileOperatMode.MachineWrite))
+            {
+                form.Show();
+                FormHelper.Field<CheckBox>(form, "chbAllSelect").Checked = true;
+                FormHelper.Call(form, "btnExport_Click", null, EventArgs.Empty);
+                List<stErrorMes> checks = FormHelper.Field<List<stErrorMes>>(form, "_ErrorTbl");
+                Assert.Contains(checks, x => x.ErrorMes.StartsWith("割付されている案内メッセージ80が"));
+                Assert.DoesNotContain(checks, x => x.ErrorMes.StartsWith("割付されている案内メッセージ1が"));
+            }
+
+            // two patterns of one group on the same channel, both already listed, each become one caution
+            ProgramBase._stInitSelect.GroupUse = true;
+            using (frmExportIｍport form = new frmExportIｍport(FileOperatMode.UsbWrite))
+            {
+                List<stCheckAllMes> listed = new List<stCheckAllMes>() {
+                    new stCheckAllMes() { GrpNo = 1, PattNo = 2, MesCh = 5, Type = LogType.WARNING },
+                    new stCheckAllMes() { GrpNo = 1, PattNo = 1, MesCh = 5, Type = LogType.WARNING } };
+                object[] args = {
+                    new List<T_DAYPATTERN>() { new T_DAYPATTERN() { GroupId = 1, PatternId = 1, UseFlag = 1 }, new T_DAYPATTERN() { GroupId = 1, PatternId = 2, UseFlag = 1 } },
+                    new List<T_DAYSTEP>() { new T_DAYSTEP() { GroupId = 1, PatternId = 1, MessageChannel = 5 }, new T_DAYSTEP() { GroupId = 1, PatternId = 2, MessageChannel = 5 } },
+                    new List<T_MESSAGE>() { new T_MESSAGE() { MessageChannelId = 5, UseFlag = 1, ExistFlag = 1 } },
+                    new List<T_LINEGROUP>() { new T_LINEGROUP() { GroupId = 1 } },
+                    new List<short>(), new List<stExportMes>(), listed, 4 };
+                FormHelper.Call(form, "MakeSheduleMes", args);
+                listed = (List<stCheckAllMes>)args[6];
+                Assert.Equal(new short[] { 1, 2 }, listed.Select(x => x.PattNo).OrderBy(x => x).ToArray());
+                Assert.All(listed, x => Assert.Equal(LogType.CAUTION, x.Type));
+            }
+        }
     }
 }

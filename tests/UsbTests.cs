@@ -131,7 +131,7 @@ namespace RALDETO.Tests
         }
 
         [Fact]
-        public void NothingTickedIsRefused()
+        public void NothingTickedOrAFailedCheckWritesNothing()
         {
             using (FormHelper helper = new FormHelper())
             using (frmExportIｍport form = Open(FileOperatMode.UsbRead, _Stick))
@@ -139,6 +139,20 @@ namespace RALDETO.Tests
                 FormHelper.Call(form, "btnExport_Click", null, EventArgs.Empty);
                 Assert.Equal("読み込む項目が選択されていません。", helper.Messages.Single());
             }
+
+            // a check that fails part way stops the write: a B message named like the select guidance
+            Assert.True(new CDbTable_Setting().WriteSystemSetting("Base", "Mode", ((int)ActionMode.TS500B_Basic).ToString()));
+            ProgramBase._stInitSelect.ActMode = ActionMode.TS500B_Basic;
+            Record(103);
+            Rename(103, "案内メッセージ");
+            using (FormHelper helper = new FormHelper() { Drive = _Stick })
+            using (frmExportIｍport form = Open(FileOperatMode.UsbWrite, null))
+            {
+                FormHelper.Field<CheckBox>(form, "chbAllSelect").Checked = true;
+                FormHelper.Call(form, "btnExport_Click", null, EventArgs.Empty);
+                Assert.Equal("設定の読み込みに失敗しました。", helper.Messages.Last());
+            }
+            Assert.False(Directory.Exists(Path.Combine(_Stick, "TS-500_TAK")));
         }
 
         [Fact]

@@ -504,9 +504,7 @@ namespace RALDETO
                         if (Status == 4)
                         {
                             stCheckAllMes _check = new stCheckAllMes();
-                            // This lookup matches on group and channel only, not on the pattern
-                            // number.
-                            _check = NecessaryAllMesTbl.FirstOrDefault(a => a.GrpNo == item.GroupId && a.MesCh == item.MesChId);
+                            _check = NecessaryAllMesTbl.FirstOrDefault(a => a.GrpNo == item.GroupId && a.PattNo == item.PatternId && a.MesCh == item.MesChId);
                             NecessaryAllMesTbl.Remove(_check);
 
                             stCheckMes.Type = LogType.CAUTION;

@@ -125,7 +125,7 @@ namespace RALDETO
                 {
                     // channelLogic rebuilds the message list for the current ActMode. The checks
                     // below use its MesTbl, not the raw table rows.
-                    dbMessage.ReadMessageTbl(ref stMessages);
+                    _Result = dbMessage.ReadMessageTbl(ref stMessages);
                     channelLogic.ReadChannelList(stMessages, _stInitSelect.ActMode);
 
                     stMessages = channelLogic.MesTbl;
@@ -356,14 +356,13 @@ namespace RALDETO
                     List<stCheckAllMes> sendNecessaryMes = new List<stCheckAllMes>();
 
                     // The first branch covers a device and settings that are both in Select mode,
-                    // or a Basic device with TS500F_Select settings when chbAllSelect is ticked.
-                    // Note that TS500B_Basic is also paired with TS500F_Select here. Every other
-                    // combination goes to the else branch at 535, which also builds manual and
-                    // schedule message lists.
+                    // or a Basic device with the Select settings of its family when chbAllSelect is
+                    // ticked. Every other combination goes to the else branch at 535, which also
+                    // builds manual and schedule message lists.
                     if ((_MachineMode == ActionMode.TS500F_Select && ProgramBase._stInitSelect.ActMode == ActionMode.TS500F_Select) ||
                         (_MachineMode == ActionMode.TS500F_Basic && ProgramBase._stInitSelect.ActMode == ActionMode.TS500F_Select && chbAllSelect.Checked) ||
                         (_MachineMode == ActionMode.TS500B_Select && ProgramBase._stInitSelect.ActMode == ActionMode.TS500B_Select) ||
-                        (_MachineMode == ActionMode.TS500B_Basic && ProgramBase._stInitSelect.ActMode == ActionMode.TS500F_Select && chbAllSelect.Checked))
+                        (_MachineMode == ActionMode.TS500B_Basic && ProgramBase._stInitSelect.ActMode == ActionMode.TS500B_Select && chbAllSelect.Checked))
                     {
                         // Each sub-branch builds two lists. sendNecessaryMes holds the messages
                         // the configuration needs, and checkNecessaryMes holds those that will be
@@ -1139,6 +1138,7 @@ namespace RALDETO
                 // Every exception thrown above ends here and is shown with the read-failure text,
                 // even in write modes. This includes First with no match, [0] on an empty setting
                 // list, int.Parse, and casting a null cell.
+                _Result = false;
                 ProgramBase.WriteTextLog(LogType.WARNING, 256, 0, string.Format("設定の読み込みに失敗しました。({0})", e.Message));
                 Invoke(new Action(() =>
                 {

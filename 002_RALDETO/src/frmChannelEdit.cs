@@ -146,9 +146,8 @@ namespace RALDETO
       }
       for (int i = 0; i < this.ChLogic.MesTbl.Count; i++)
       {
-        // Column 0 is not filled in this mode, so the channel number cell stays empty for the 30
-        // rows.
         int num = this.ChLogic.MesTbl[i].MessageChannelId;
+        this.dgvChannel.Rows[i].Cells[0].Value = string.Format("{0,2}", num);
         this.dgvChannel.Rows[i].Cells[2].Value = this.ChLogic.GetChannelName(num);
         this.dgvChannel.Rows[i].Cells[3].Value = CCommonLogic.GetSoundTimeStamp(this.ChLogic.GetRecordLength(num), (CWaveHeader.FormatFlag)this.ChLogic.GetFormat(num));
         this.dgvChannel.Rows[i].Cells[1].Style.BackColor = CCommonLogic.IntToColor(this.ChLogic.GetViewColor(num));
@@ -179,7 +178,7 @@ namespace RALDETO
     private void dgvChannel_CellDoubleClick(object sender, DataGridViewCellEventArgs e)
     {
       // RowIndex -1 is the header row, which has no MesTbl entry.
-      if (e.ColumnIndex == 1 && e.RowIndex != -1)
+      if (e.ColumnIndex == 1 && e.RowIndex != -1 && e.RowIndex < this.ChLogic.MesTbl.Count)
       {
         this.ColorDialog.SelectedColor = ((DataGridView)sender).Rows[e.RowIndex].Cells[e.ColumnIndex].Style.BackColor;
         if (this.ColorDialog.ShowDialog() == DialogResult.OK)
@@ -194,7 +193,7 @@ namespace RALDETO
 
     private void dgvChannel_CellValueChanged(object sender, DataGridViewCellEventArgs e)
     {
-      if (e.ColumnIndex == 2 && e.RowIndex >= 0)
+      if (e.ColumnIndex == 2 && e.RowIndex >= 0 && e.RowIndex < this.ChLogic.MesTbl.Count)
       {
         // Value.ToString() throws if the cell was cleared to null, since the column has no null
         // substitute.
@@ -236,7 +235,7 @@ namespace RALDETO
       // Only the colour column of a selected row whose entry has ExistFlag 1 is painted here; the
       // back colour is reset from MesTbl so the selection highlight does not hide the stored
       // colour.
-      if (e.RowIndex != -1 && e.ColumnIndex == 1 && this.dgvChannel.Rows[e.RowIndex].Selected && this.ChLogic.MesTbl[e.RowIndex].ExistFlag == 1 && (e.PaintParts & DataGridViewPaintParts.Background) == DataGridViewPaintParts.Background)
+      if (e.RowIndex != -1 && e.ColumnIndex == 1 && this.dgvChannel.Rows[e.RowIndex].Selected && e.RowIndex < this.ChLogic.MesTbl.Count && this.ChLogic.MesTbl[e.RowIndex].ExistFlag == 1 && (e.PaintParts & DataGridViewPaintParts.Background) == DataGridViewPaintParts.Background)
       {
         ((DataGridView)sender).Rows[e.RowIndex].Cells[e.ColumnIndex].Style.BackColor = CCommonLogic.IntToColor(this.ChLogic.MesTbl[e.RowIndex].ViewColor);
         // Only the background is painted before Handled is set, so the cell shows its colour with

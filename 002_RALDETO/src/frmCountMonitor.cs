@@ -136,6 +136,7 @@ namespace RALDETO
                 // 情報メッセージ設定を取得
                 if (!_FtpLogic.FtpDownloadMesSet(sWorkFolder))
                 {   // FTPに失敗
+                    _Connect = false;
                     ProgramBase.WriteTextLog(LogType.WARNING, 0x100, 0, string.Format("本体装置との通信に失敗しました。({0})", _FtpLogic.ErrorMessage));
                     MessageBox.Show("本体装置との通信に失敗しました。", ProgramBase._STR_TITLE, MessageBoxButtons.OK, MessageBoxIcon.Error);
                     return;
@@ -253,9 +254,8 @@ namespace RALDETO
                 }
             }
 
-            // This runs even after Close was called from finally, and it throws if the combo is
-            // empty.
-            cbxGroup.SelectedIndex = 0;
+            if (_Connect == false) { return; }
+            if (cbxGroup.Items.Count > 0) { cbxGroup.SelectedIndex = 0; }
 
             _Timer.Elapsed += OnElapsed_TimersTimer;
             // The first tick fires after 500 ms so the waiting dialog closes quickly; the tick's
@@ -498,6 +498,7 @@ namespace RALDETO
             catch (Exception ex)
             {
                 _Connecting = false;
+                ProgramBase.WriteTextLog(LogType.WARNING, 0x100, 0, string.Format("本体装置との通信に失敗しました。({0})", ex.Message));
                 Console.WriteLine(ex.Message);
             }
             finally
@@ -553,10 +554,11 @@ namespace RALDETO
                         lblAllCallCount.Text = "0件";
                         if (_ActMode == ActionMode.TS500F_Select) {
                             lblGroupCallCount.Text = "0秒";
+                            lblAllBusyTime.Text = "0件";
                         } else {
                             // The zeroed labels follow the same label use as the current mode and
                             // group visibility in the poll.
-                            if (this.cbxGroup.Visible && _SelectedGroupId > 0) { lblGroupCallCount.Text = "0件"; }
+                            if (this.cbxGroup.Visible && _SelectedGroupId > 0) { lblGroupCallCount.Text = "0件"; lblAllBusyTime.Text = "0秒"; }
                             else { lblAllBusyTime.Text = "0秒"; }
                         }
                         lblBusyCount.Text = "0件";

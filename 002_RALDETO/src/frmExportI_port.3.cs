@@ -158,10 +158,8 @@ namespace RALDETO
                 MesTbl = ChannelLogic.MesTbl;
                 foreach (Entities.T_MESSAGE Message in MesTbl)
                 {
-                    // Presence is a substring test on the raw FTP listing. A wave name that
-                    // appears anywhere in the listing, even inside a longer name, counts as
-                    // present, and an empty WaveFile always matches.
-                    if (FileList.IndexOf(Message.WaveFile) >= 0)
+                    // Presence is a whole-name match against the file names in the FTP listing.
+                    if (FileList.Split(new char[] { '\r', '\n' }).Select(System.IO.Path.GetFileName).Contains(Message.WaveFile) && Message.WaveFile != string.Empty)
                     {
                         Message.ExistFlag = 1;
                     }

@@ -98,7 +98,8 @@ namespace RALDETO
         private void bgwAction_RunWorkerCompleted(object sender, RunWorkerCompletedEventArgs e)
         {
             // The form closes whether the action finished or threw. An exception from the action
-            // arrives in e.Error.
+            // arrives in e.Error and is reported to the caller as DialogResult.Abort.
+            if (e.Error != null) { DialogResult = DialogResult.Abort; }
             Close();
         }
 

@@ -25,9 +25,9 @@ namespace RALDETO.Database
         /// <summary>
         /// 全メッセージを MessageId 順に読み込む（失敗時は ErrorMessage を設定し、リストはそのまま）
         /// </summary>
-        public void ReadMessageTbl(ref List<T_MESSAGE> MesTbl)
+        public bool ReadMessageTbl(ref List<T_MESSAGE> MesTbl)
         {
-            ReadTable("SELECT * FROM T_MESSAGE ORDER BY MessageId", ref MesTbl);
+            return ReadTable("SELECT * FROM T_MESSAGE ORDER BY MessageId", ref MesTbl);
         }
 
         /// <summary>

@@ -10,6 +10,17 @@ namespace RALDETO.Database
     /// </summary>
     public class CDbTable_LineGroup : CDbTableBase
     {
+        public CDbTable_LineGroup()
+        {
+        }
+
+        /// <summary>
+        /// 開いている接続で操作する
+        /// </summary>
+        public CDbTable_LineGroup(CSqLite db) : base(db.Conn)
+        {
+        }
+
         public bool ReadLineGroupTbl(ref List<T_LINEGROUP> LineGrpTbl)
         {
             return ReadTable("SELECT * FROM T_LINEGROUP ORDER BY LineId", ref LineGrpTbl);

@@ -532,6 +532,7 @@ namespace RALDETO.Logic
             var cSet = new CSettingLogic();
             if (cSet.WriteSequrity(stSeq) == false)
             {
+                _ErrorMessage = cSet.ErrorMessage;
                 return false;
             }
 
@@ -1193,6 +1194,7 @@ namespace RALDETO.Logic
             ProgramBase._stInitSelect.MachineName = stSel.MachineName;
             ProgramBase._stInitSelect.DataName = stSel.DataName;
             ProgramBase._stInitSelect.IpAdr = stSel.IpAdr;
+            ProgramBase._stInitSelect.Port = stSel.Port;
             ProgramBase._stInitSelect.ActMode = stSel.ActMode;
             ProgramBase._stInitSelect.ScheduleUse = stSel.ScheduleUse;
         }
@@ -1209,7 +1211,7 @@ namespace RALDETO.Logic
             // The list starts empty, so whatever ReadLineGroupTbl loads is the whole input to the
             // check and the write.
             var lstLines = new List<T_LINEGROUP>();
-            var cDbTbl = new CDbTable_LineGroup();
+            var cDbTbl = Db == null ? new CDbTable_LineGroup() : new CDbTable_LineGroup(Db);
             var cInputLgc = new CInputCheckLogic();
 
             // 回線情報の読み込み

@@ -96,7 +96,7 @@ namespace RALDETO.Share
         /// <summary>
         /// 無し(int)
         /// </summary>
-        NOTHING,
+        NOTHING = -1,
         /// <summary>
         /// スケジュール：週指定(int)
         /// </summary>

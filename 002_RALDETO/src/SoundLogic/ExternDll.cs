@@ -91,11 +91,11 @@ namespace RALDETO.SoundLogic
         /// </summary>
         public UInt32 dwBufferLength;
         public UInt32 dwBytesRecorded;
-        public UInt32 dwUser;
+        public IntPtr dwUser;
         public UInt32 dwFlags;
         public UInt32 dwLoops;
         public IntPtr lpNext;
-        public UInt32 reserved;
+        public IntPtr reserved;
     }
 
     /// <summary>
